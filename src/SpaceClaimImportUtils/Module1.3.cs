@@ -1,0 +1,156 @@
+using System.Runtime.InteropServices;
+using SpaceClaim.Geometry;
+
+namespace SpaceClaimImportUtils
+{
+    internal unsafe partial class Module1
+    {
+        /// <summary>
+        /// Extracts the Bezier piece of a NURBS curve over the specified knot interval.
+        /// </summary>
+        internal static void ExtractBezierPiece(int K, double* KNOTS, double* CONTROLS, double* WEIGHTS, int DIMENSION, double* INTERVAL, double* OUTPUT_KNOTS, double* OUTPUT_CONTROLS, double* OUTPUT_WEIGHTS)
+        {
+            int i, j;
+            // Expects 2K knots around the target interval, K control points of DIMENSION
+            // coordinates, and output buffers of the same sizes.
+            double* knots = KNOTS;
+            double* outputKnots = OUTPUT_KNOTS;
+            for (i = 0; i < K; i++)
+            {
+                *outputKnots = *knots++;
+                outputKnots++;
+                *outputKnots = *knots++;
+                outputKnots++;
+            }
+            double* controls = CONTROLS;
+            double* outputControls = OUTPUT_CONTROLS;
+            for (i = 0; i < K * DIMENSION; ++i)
+            {
+                *outputControls = *controls++;
+                outputControls++;
+            }
+            double a, b, alpha, notAlpha, weight;
+            // Rational curves are lifted to homogeneous form by multiplying each point by its
+            // weight, so the insertion steps below blend weights and points together.
+            if (WEIGHTS != null)
+            {
+                for (i = 0; i < K; ++i)
+                {
+                    weight = WEIGHTS[i];
+                    OUTPUT_WEIGHTS[i] = weight;
+                    for (j = 0; j < DIMENSION; ++j)
+                    {
+                        OUTPUT_CONTROLS[i * DIMENSION + j] *= weight;
+                    }
+                }
+            }
+            a = *INTERVAL;
+
+            // Inserting a up to K-1 times shifts the points toward the start of the interval; the
+            // knots are then set to a so that the piece is clamped there.
+            for (i = 1; i < K; ++i)
+            {
+                for (j = 0; j < K - i; ++j)
+                {
+                    // The denominator is zero when the knots coincide, which produces NaN or
+                    // infinite points.
+                    alpha = (a - OUTPUT_KNOTS[j + i]) / (OUTPUT_KNOTS[j + K] - OUTPUT_KNOTS[j + i]);
+                    notAlpha = 1.0 - alpha;
+                    for (int dim = 0; dim < DIMENSION; ++dim)
+                    {
+                        OUTPUT_CONTROLS[j * DIMENSION + dim] = notAlpha * OUTPUT_CONTROLS[j * DIMENSION + dim] + alpha * OUTPUT_CONTROLS[(j + 1) * DIMENSION + dim];
+                    }
+                    if (WEIGHTS != null)
+                    {
+                        OUTPUT_WEIGHTS[j] = notAlpha * OUTPUT_WEIGHTS[j] + alpha * OUTPUT_WEIGHTS[j + 1];
+                    }
+                }
+            }
+            for (i = 0; i < K; ++i)
+            {
+                OUTPUT_KNOTS[i] = a;
+            }
+            b = INTERVAL[1];
+            // A mirrored pass inserts b from the end, leaving K Bezier points on the interval [a,
+            // b].
+            for (i = 1; i < K; ++i)
+            {
+                for (j = K - 1; j >= i; --j)
+                {
+                    alpha = (b - OUTPUT_KNOTS[j]) / (OUTPUT_KNOTS[j + K - i] - OUTPUT_KNOTS[j]);
+                    notAlpha = 1.0 - alpha;
+                    for (int dim = 0; dim < DIMENSION; ++dim)
+                    {
+                        OUTPUT_CONTROLS[j * DIMENSION + dim] = notAlpha * OUTPUT_CONTROLS[(j - 1) * DIMENSION + dim] + alpha * OUTPUT_CONTROLS[j * DIMENSION + dim];
+                    }
+                    if (WEIGHTS != null)
+                    {
+                        OUTPUT_WEIGHTS[j] = notAlpha * OUTPUT_WEIGHTS[j - 1] + alpha * OUTPUT_WEIGHTS[j];
+                    }
+                }
+            }
+            for (i = K; i < K + K; ++i)
+            {
+                OUTPUT_KNOTS[i] = b;
+            }
+            if (WEIGHTS != null)
+            {
+                for (i = 0; i < K; ++i)
+                {
+                    // Dividing by the blended weights projects the points back from homogeneous
+                    // form; a zero weight gives infinite values.
+                    weight = 1.0 / OUTPUT_WEIGHTS[i];
+                    for (j = 0; j < DIMENSION; ++j)
+                    {
+                        OUTPUT_CONTROLS[i * DIMENSION + j] *= weight;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Checks if the specified Bezier is really just a line.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        internal static bool BezierIsLine(int K, double* KNOTS, double* CONTROLS, int DIMENSION, double* OUTPUT_KNOTS, double* OUTPUT_CONTROLS)
+        {
+            int i;
+            var tol = 1E-12;
+            double v1, v2, v1sum, v2sum;
+            bool IsLine;
+            v2sum = 0.0;
+            v1sum = 0.0;
+            IsLine = false;
+            for (i = 0; i < DIMENSION; ++i)
+            {
+                // Only the first and last legs of the control polygon are measured: if either one
+                // has zero length within 1e-12, squared, the piece is replaced by a two-point
+                // line.
+                v1 = CONTROLS[DIMENSION + i] - CONTROLS[DIMENSION * 0 + i];
+                v1sum = v1sum + v1 * v1;
+                v2 = CONTROLS[(K - 1) * DIMENSION + i] - CONTROLS[(K - 2) * DIMENSION + i];
+                v2sum = v2sum + v2 * v2;
+            }
+            if (v1sum < 1.0e-12 || v2sum <= tol)
+            {
+                IsLine = true;
+            }
+            if (IsLine)
+            {
+                // The line uses knots K-1 and K as the span and the first and last control points
+                // as its ends; needs K of at least 2 and room for 4 knots and 2 points.
+                OUTPUT_KNOTS[0] = KNOTS[K - 1];
+                OUTPUT_KNOTS[1] = KNOTS[K - 1];
+                OUTPUT_KNOTS[2] = KNOTS[K];
+                OUTPUT_KNOTS[3] = KNOTS[K];
+                for (i = 0; i < DIMENSION; ++i)
+                {
+                    OUTPUT_CONTROLS[DIMENSION * 0 + i] = CONTROLS[DIMENSION * 0 + i];
+                    OUTPUT_CONTROLS[DIMENSION + i] = CONTROLS[(K - 1) * DIMENSION + i];
+                }
+                return true;
+            }
+            return false;
+        }
+    }
+}
