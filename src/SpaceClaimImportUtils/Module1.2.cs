@@ -148,6 +148,26 @@ namespace SpaceClaimImportUtils
             destination[i] = '\0';
         }
 
+        internal static AcadTextProperties* CopyTextProperties(AcadTextProperties* t)
+        {
+            return CopyRecord(t);
+        }
+
+        internal static AcadEntityProperties* CopyEntityProperties(AcadEntityProperties* t)
+        {
+            return CopyRecord(t);
+        }
+
+        /// <summary>
+        /// A copy of the record in native memory, which stays put and outlives the caller's record.
+        /// </summary>
+        static T* CopyRecord<T>(T* t) where T : unmanaged
+        {
+            var copy = (T*)Marshal.AllocHGlobal(sizeof(T));
+            *copy = *t;
+            return copy;
+        }
+
         internal static DwgDimensionTolerance* DwgDimensionTolerance_Init(DwgDimensionTolerance* t)
         {
             t->type = 0;

@@ -1,10 +1,74 @@
 using System.Runtime.InteropServices;
 using SpaceClaim.Geometry;
+using SpaceClaim.Sketch;
 
 namespace SpaceClaimImportUtils
 {
     internal unsafe partial class Module1
     {
+        /// <summary>
+        /// Adds each span of the NURBS curve to the target's sketch as one Bezier piece, a piece
+        /// that is really a line as an order-2 line; the first curve is registered under the id.
+        /// </summary>
+        internal static void AddNurbsCurveCreate(int id, int K, int N, double* knotsList, double* controlsList, double* weightsList, [MarshalAs(UnmanagedType.U1)] bool closed, [MarshalAs(UnmanagedType.U1)] bool periodic, AcadEntityProperties* entProperties)
+        {
+            var t = GetDwgInsertUtilTarget();
+            var container = DwgInsertUtil_GetSketchCurveContainer(t);
+            var scale = DwgInsertUtil_GetScaleFactor(t);
+            var pieceKnots = stackalloc double[2 * K];
+            var pieceControls = stackalloc double[3 * K];
+            var pieceWeights = stackalloc double[K];
+            if (weightsList == null)
+            {
+                pieceWeights = null;
+            }
+            var lineKnots = stackalloc double[4];
+            var lineControls = stackalloc double[6];
+            // The reader hands the whole knot vector, so closed and periodic curves need nothing more.
+            for (int i = K - 1; i < N; ++i)
+            {
+                if (knotsList[i + 1] == knotsList[i])
+                {
+                    continue;
+                }
+                // The span's 2K knots and K control points start K-1 places before it.
+                var first = i - K + 1;
+                ExtractBezierPiece(K, knotsList + first, controlsList + first * 3, weightsList == null ? null : weightsList + first, 3, knotsList + i, pieceKnots, pieceControls, pieceWeights);
+                ISketchCurve curve;
+                if (BezierIsLine(K, pieceKnots, pieceControls, 3, lineKnots, lineControls))
+                {
+                    curve = CreateNurbsPiece(container, 2, lineKnots, lineControls, null, scale);
+                }
+                else
+                {
+                    curve = CreateNurbsPiece(container, K, pieceKnots, pieceControls, pieceWeights, scale);
+                }
+                SetLineStyleAndLineWeight(curve, entProperties->lineType, entProperties->lineWeight);
+                AddItemCurves(t, id, curve);
+            }
+        }
+
+        /// <summary>
+        /// Creates the sketch curve of one Bezier piece of the given order, scaled.
+        /// </summary>
+        static ISketchCurve CreateNurbsPiece(ISketchCurveContainer container, int order, double* knots, double* controls, double* weights, double scale)
+        {
+            var knotValues = new double[2 * order];
+            var points = new Point3D[order];
+            var weightValues = weights == null ? null : new double[order];
+            for (int i = 0; i < order; ++i)
+            {
+                knotValues[i] = knots[i];
+                knotValues[order + i] = knots[order + i];
+                points[i] = new Point3D(controls[3 * i] * scale, controls[3 * i + 1] * scale, controls[3 * i + 2] * scale);
+                if (weights != null)
+                {
+                    weightValues[i] = weights[i];
+                }
+            }
+            return SketchCurve.Create(container, new NurbsCurve(order, knotValues, points, weightValues));
+        }
+
         /// <summary>
         /// Extracts the Bezier piece of a NURBS curve over the specified knot interval.
         /// </summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Runtime.InteropServices;
 using SpaceClaim;
 using SpaceClaim.Annotations;
@@ -23,6 +24,16 @@ namespace SpaceClaimImportUtils
     /// </summary>
     internal unsafe partial class Module1
     {
+        /// <summary>
+        /// The insert util of the import under way; whoever starts an import sets it.
+        /// </summary>
+        internal static DwgInsertUtil* DwgInsertUtilTarget;
+
+        internal static DwgInsertUtil* GetDwgInsertUtilTarget()
+        {
+            return DwgInsertUtilTarget;
+        }
+
         internal static ISketch DwgInsertUtil_GetSketch(DwgInsertUtil* t)
         {
             // Returns whatever sketch the native side stored; may be null, which
@@ -62,6 +73,52 @@ namespace SpaceClaimImportUtils
             return color;
         }
 
+        /// <summary>
+        /// Creates the layer in the document being imported into; it becomes the current layer.
+        /// </summary>
+        internal static void DwgInsertUtil_AddLayer(DwgInsertUtil* t, [MarshalAs(UnmanagedType.U1)] bool visible, char* name, uint color, lineStyleVariables* variables)
+        {
+            var document = Part.GetRootPartMaster(t->planeEvaluation).Context.Document;
+            var layer = Layer.Create(document, new string(name), GetSpaceClaimColor(color));
+            layer.IsVisible = visible;
+            layer.LineStyle = GetLineStyle(new string(LineStyleVariables_GetName(variables)));
+            t->layer = layer;
+        }
+
+        static readonly double[] Shades = { 255, 204, 153, 127, 76 };
+        static readonly int[] Grays = { 255, 128, 192 };
+
+        /// <summary>
+        /// The drawing format's colour index to a colour of its 256-entry palette; 0 (by block) and
+        /// 256 (by layer) take the colour of the target's layer.
+        /// </summary>
+        internal static Color GetSpaceClaimColor(uint colorIndex)
+        {
+            if (colorIndex == 0 || colorIndex > 255)
+            {
+                return DwgInsertUtil_GetLayerColor(GetDwgInsertUtilTarget());
+            }
+            // 7 to 9 are white and two grays; 250 to 255 are six grays from 51 to white.
+            if (colorIndex >= 7 && colorIndex <= 9 || colorIndex >= 250)
+            {
+                var gray = colorIndex < 10 ? Grays[colorIndex - 7] : (int)(51 + (colorIndex - 250) * 40.8);
+                return Color.FromArgb(gray, gray, gray);
+            }
+            // 1 to 6 are the hues at 60 degree steps. From 10 on, each ten indices are one hue at
+            // 15 degree steps in five shades of falling value, even ones full and odd ones half
+            // saturated. The hue is counted in sixths of the wheel.
+            var wheel = colorIndex >= 10;
+            var hue = wheel ? (colorIndex / 10 - 1) / 4.0 : colorIndex - 1;
+            var value = wheel ? Shades[colorIndex % 10 / 2] : 255.0;
+            var low = wheel && colorIndex % 2 == 1 ? value / 2 : 0.0;
+            Func<int, int> channel = n =>
+            {
+                var k = (n + hue) % 6;
+                return (int)(value - (value - low) * Math.Max(0, Math.Min(1, Math.Min(k, 4 - k))));
+            };
+            return Color.FromArgb(channel(5), channel(3), channel(1));
+        }
+
         internal static INote DwgInsertUtil_GetNote(DwgInsertUtil* t)
         {
             INote note = t->note;
@@ -91,6 +148,15 @@ namespace SpaceClaimImportUtils
         }
 
         /// <summary>
+        /// Keeps a copy of the drawing's variables and takes the scaling as the scale factor.
+        /// </summary>
+        internal static void DwgInsertUtil_LoadAutoCadVariables(DwgInsertUtil* t, AcadVariables* variables, [MarshalAs(UnmanagedType.U1)] bool isInserting, double* scaling)
+        {
+            AcadVariables_CopyTo(variables, &t->acadVars);
+            DwgInsertUtil_SetScaleFactor(t, *scaling);
+        }
+
+        /// <summary>
         /// Adds a custom line type in SpaceClaim.
         /// </summary>
         internal static void AddLineType(char* name, char* description, int numDashes, double* dashVals)
@@ -112,6 +178,82 @@ namespace SpaceClaimImportUtils
         internal static void MatchDimensionsAndEntities(void* insertUtil)
         {
             DwgInsertUtil_MatchDimensionsAndEntities((DwgInsertUtil*)insertUtil);
+        }
+
+        /// <summary>
+        /// Attaches each dimension to the curves of its associated entities, then shows the
+        /// alternate texts; runs once all entities are in.
+        /// </summary>
+        internal static void DwgInsertUtil_MatchDimensionsAndEntities(DwgInsertUtil* t)
+        {
+            foreach (var assoc in t->dimAssocList)
+            {
+                IDimensionPresentation dimension;
+                // Ordinate dimensions are attached where they are created.
+                if (assoc.IsOrdinate || !t->altNotePresentationMap.TryGetValue(assoc.DimId, out dimension))
+                {
+                    continue;
+                }
+                var entities = new List<DwgEntityAssoc>();
+                foreach (var entId in assoc.EntIds)
+                {
+                    ISketchCurve curve;
+                    if (t->handleSketchCurveMap.TryGetValue(entId, out curve))
+                    {
+                        entities.Add(new DwgEntityAssoc { id = entId, curve = curve });
+                    }
+                }
+                var dimAssoc = new DwgDimAssoc(assoc.DimId);
+                if (entities.Count > 0)
+                {
+                    dimAssoc.trimCurve1 = entities[0].curve.Shape;
+                    dimAssoc.geom1 = dimAssoc.trimCurve1.Geometry;
+                    dimension.AttachTo(dimAssoc.trimCurve1);
+                }
+                if (entities.Count > 1)
+                {
+                    dimAssoc.trimCurve2 = entities[1].curve.Shape;
+                    dimAssoc.geom2 = dimAssoc.trimCurve2.Geometry;
+                    dimension.AttachTo(dimAssoc.trimCurve2);
+                }
+            }
+            foreach (var altText in t->dimensionAltTextMap)
+            {
+                // The alternate text goes on a new line after the note's text, in its own font.
+                var text = altText.Key.GetChildren<INote>().First().NoteText;
+                text.InsertMText(-1, "\\P" + altText.Value.altText);
+                SetTextFont(text, altText.Value.textProps, altText.Value.entProps);
+            }
+        }
+
+        /// <summary>
+        /// Creates the ordinate dimensions collected by AddOrdinateDimData, with their texts, and
+        /// attaches each to the first entity of its association.
+        /// </summary>
+        internal static void DwgInsertUtil_CreateOrdinateDimensions(DwgInsertUtil* t)
+        {
+            var scale = DwgInsertUtil_GetScaleFactor(t);
+            foreach (var entry in t->handleOrdinateDataMap)
+            {
+                var data = entry.Value;
+                var points = new[] { data.startPt, data.endPt, data.ptOnDimLine, data.ptTextCenter }
+                    .Select(p => new Point3D(p.X * scale, p.Y * scale, p.Z * scale)).ToArray();
+                var dimension = new OrdinateDimension(data.dimensionParent, points, data.usingXaxis, data.isbase, data.measurement);
+                fixed (char* text = data.text)
+                {
+                    SetDimText(dimension, text, data.textProps, data.entProps);
+                }
+                if (!String.IsNullOrEmpty(data.alttext))
+                {
+                    AddAltNote(t, entry.Key, dimension, new AlternativeTextTuple { altText = data.alttext, textProps = data.textProps, entProps = data.entProps });
+                }
+                List<DimAssoc> assocs;
+                ISketchCurve curve;
+                if (t->dimHandleToDimAssocMap.TryGetValue(entry.Key, out assocs) && t->handleSketchCurveMap.TryGetValue(assocs[0].EntIds[0], out curve))
+                {
+                    dimension.AttachTo(curve.Shape);
+                }
+            }
         }
 
         internal static void CreateOrdinateDimensions(void* insertUtil)
@@ -303,6 +445,23 @@ namespace SpaceClaimImportUtils
         }
 
         /// <summary>
+        /// The text a dimension shows: the measured value (the note's text, with the drawing's
+        /// post text) where dimText is empty or holds "<>", else dimText as it is.
+        /// </summary>
+        internal static string GetDimText(INote note, char* dimText)
+        {
+            var measured = note.NoteText.Value;
+            var postText = new string(AcadVariables_GetPostText(&GetDwgInsertUtilTarget()->acadVars, false));
+            // "<>" in the post text stands for the value; without it the post text follows the value.
+            if (postText.Length > 0)
+            {
+                measured = postText.Contains("<>") ? postText.Replace("<>", measured) : measured + postText;
+            }
+            var text = new string(dimText);
+            return text.Length == 0 ? measured : text.Replace("<>", measured);
+        }
+
+        /// <summary>
         /// Utility method to set the line weight and line style of a curve.
         /// </summary>
         internal static void SetLineStyleAndLineWeight(ISketchCurve curve, LineWeight lw, ILineStyle linestyle)
@@ -325,6 +484,14 @@ namespace SpaceClaimImportUtils
         internal static void Add3dSolid(void* insertUtil, char* fileName, AcadEntityProperties* entProperties)
         {
             DwgInsertUtil_Add3dSolid((DwgInsertUtil*)insertUtil, fileName);
+        }
+
+        /// <summary>
+        /// Imports the solid file that the reader wrote into the external component for 3D solids.
+        /// </summary>
+        internal static void DwgInsertUtil_Add3dSolid(DwgInsertUtil* t, char* fileName)
+        {
+            TranUtil.ImportFile(Get3dSolidComponentTarget(t), new string(fileName));
         }
 
         /// <summary>
