@@ -56,6 +56,11 @@ public unsafe class SplineTests
             Assert.False(Module1.BezierIsLine(3, k, curve, 2, lk, lp));
             Assert.True(Module1.BezierIsLine(3, k, line, 2, lk, lp));
         }
+        // A cubic whose first leg collapses but whose inner points lie off the chord is curved.
+        fixed (double* k = new double[] { 0, 0, 0, 0, 1, 1, 1, 1 }, curve = new double[] { 0, 0, 0, 0, 1, 3, 4, 2 }, lk = new double[4], lp = new double[4])
+        {
+            Assert.False(Module1.BezierIsLine(4, k, curve, 2, lk, lp));
+        }
         Assert.Equal(new double[] { 0, 0, 1, 1 }, lineKnots);
         Assert.Equal(new double[] { 0, 0, 4, 2 }, linePoints);
     }

@@ -27,6 +27,7 @@ namespace SpaceClaimImportUtils
             t->altLinearScale = 1.0;
             t->fitMode = 3;
             t->overallScale = 1.0;
+            t->alternateUnitsEnabled = 0;
             t->angularUnitFormat = 0;
             t->textInside = 0;
             return t;

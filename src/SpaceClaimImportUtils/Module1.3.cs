@@ -178,18 +178,18 @@ namespace SpaceClaimImportUtils
         [return: MarshalAs(UnmanagedType.U1)]
         internal static bool BezierIsLine(int K, double* KNOTS, double* CONTROLS, int DIMENSION, double* OUTPUT_KNOTS, double* OUTPUT_CONTROLS)
         {
-            int i;
+            int i, j;
             var tol = 1E-12;
-            double v1, v2, v1sum, v2sum;
+            double v1, v2, v1sum, v2sum, along, chordSum;
             bool IsLine;
             v2sum = 0.0;
             v1sum = 0.0;
             IsLine = false;
             for (i = 0; i < DIMENSION; ++i)
             {
-                // Only the first and last legs of the control polygon are measured: if either one
-                // has zero length within 1e-12, squared, the piece is replaced by a two-point
-                // line.
+                // The first and last legs of the control polygon are measured: if either one has
+                // zero length within 1e-12, squared, and the inner points lie on the chord (below),
+                // the piece is replaced by a two-point line.
                 v1 = CONTROLS[DIMENSION + i] - CONTROLS[DIMENSION * 0 + i];
                 v1sum = v1sum + v1 * v1;
                 v2 = CONTROLS[(K - 1) * DIMENSION + i] - CONTROLS[(K - 2) * DIMENSION + i];
@@ -198,6 +198,28 @@ namespace SpaceClaimImportUtils
             if (v1sum < 1.0e-12 || v2sum <= tol)
             {
                 IsLine = true;
+            }
+            // A collapsed leg alone doesn't make a line: each inner control point must be within
+            // 1e-6 of the chord from the first control point to the last.
+            for (j = 1; IsLine && j < K - 1; ++j)
+            {
+                along = 0.0;
+                chordSum = 0.0;
+                for (i = 0; i < DIMENSION; ++i)
+                {
+                    v1 = CONTROLS[j * DIMENSION + i] - CONTROLS[i];
+                    v2 = CONTROLS[(K - 1) * DIMENSION + i] - CONTROLS[i];
+                    along = along + v1 * v2;
+                    chordSum = chordSum + v2 * v2;
+                }
+                along = chordSum > tol ? along / chordSum : 0.0;
+                v1sum = 0.0;
+                for (i = 0; i < DIMENSION; ++i)
+                {
+                    v1 = CONTROLS[j * DIMENSION + i] - CONTROLS[i] - along * (CONTROLS[(K - 1) * DIMENSION + i] - CONTROLS[i]);
+                    v1sum = v1sum + v1 * v1;
+                }
+                IsLine = v1sum <= tol;
             }
             if (IsLine)
             {
