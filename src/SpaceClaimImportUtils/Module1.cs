@@ -194,27 +194,16 @@ namespace SpaceClaimImportUtils
                 {
                     continue;
                 }
-                var entities = new List<DwgEntityAssoc>();
+                // A dimension is attached to the first two of its entities that have curves.
+                var attached = 0;
                 foreach (var entId in assoc.EntIds)
                 {
                     ISketchCurve curve;
-                    if (t->handleSketchCurveMap.TryGetValue(entId, out curve))
+                    if (attached < 2 && t->handleSketchCurveMap.TryGetValue(entId, out curve))
                     {
-                        entities.Add(new DwgEntityAssoc { id = entId, curve = curve });
+                        dimension.AttachTo(curve.Shape);
+                        ++attached;
                     }
-                }
-                var dimAssoc = new DwgDimAssoc(assoc.DimId);
-                if (entities.Count > 0)
-                {
-                    dimAssoc.trimCurve1 = entities[0].curve.Shape;
-                    dimAssoc.geom1 = dimAssoc.trimCurve1.Geometry;
-                    dimension.AttachTo(dimAssoc.trimCurve1);
-                }
-                if (entities.Count > 1)
-                {
-                    dimAssoc.trimCurve2 = entities[1].curve.Shape;
-                    dimAssoc.geom2 = dimAssoc.trimCurve2.Geometry;
-                    dimension.AttachTo(dimAssoc.trimCurve2);
                 }
             }
             foreach (var altText in t->dimensionAltTextMap)
