@@ -38,18 +38,16 @@ namespace SpaceClaimImportUtils
         {
             // Returns whatever sketch the native side stored; may be null, which
             // DwgInsertUtil_GetSketchCurveContainer treats as "no container can be created".
-            ISketch sketch = t->sketch;
-            return sketch;
+            return t->sketch;
         }
 
         internal static ISketchCurveContainer DwgInsertUtil_GetSketchCurveContainer(DwgInsertUtil* t)
         {
-            IPart part = null;
             // The container is created lazily and cached on the first call; it stays null if there
             // is no sketch or the sketch has no parent part.
             if (t->sketchCurveContainer == null && t->sketch != null)
             {
-                part = t->sketch.GetParent<IPart>();
+                var part = t->sketch.GetParent<IPart>();
                 if (part != null)
                 {
                     // A null plane is passed, so the container is demanded from the part itself
@@ -57,20 +55,17 @@ namespace SpaceClaimImportUtils
                     t->sketchCurveContainer = SketchHelper.DemandSketch(part, (IPlane)null, true);
                 }
             }
-            ISketchCurveContainer container = t->sketchCurveContainer;
-            return container;
+            return t->sketchCurveContainer;
         }
 
         internal static IPlanarEvaluation DwgInsertUtil_GetPlaneEvaluation(DwgInsertUtil* t)
         {
-            IPlanarEvaluation planeEvaluation = t->planeEvaluation;
-            return planeEvaluation;
+            return t->planeEvaluation;
         }
 
         internal static Color DwgInsertUtil_GetLayerColor(DwgInsertUtil* t)
         {
-            Color color = t->layer.Color;
-            return color;
+            return t->layer.Color;
         }
 
         /// <summary>
@@ -121,14 +116,12 @@ namespace SpaceClaimImportUtils
 
         internal static INote DwgInsertUtil_GetNote(DwgInsertUtil* t)
         {
-            INote note = t->note;
-            return note;
+            return t->note;
         }
 
         internal static ImportedLineStyles DwgInsertUtil_GetImportedLineStyles(DwgInsertUtil* t)
         {
-            ImportedLineStyles importedLineStyles = t->importedLineStyles;
-            return importedLineStyles;
+            return t->importedLineStyles;
         }
 
         internal static void DwgInsertUtil_SetNote(DwgInsertUtil* t, INote note)
@@ -138,8 +131,7 @@ namespace SpaceClaimImportUtils
 
         internal static double DwgInsertUtil_GetScaleFactor(DwgInsertUtil* t)
         {
-            double scaleFactor = t->scaleFactor;
-            return scaleFactor;
+            return t->scaleFactor;
         }
 
         internal static void DwgInsertUtil_SetScaleFactor(DwgInsertUtil* t, double value)
@@ -266,21 +258,13 @@ namespace SpaceClaimImportUtils
         /// </summary>
         internal static void PutMessage1Arg(char* wHeader, char* wMessage, char* wArg1)
         {
-            string message = null, arg1 = null;
-            string header = null;
-            message = new string(wMessage);
-            arg1 = new string(wArg1);
-            header = new string(wHeader);
-            message = String.Format(message, arg1);
-            MessageBox.Show(message, header, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            var message = String.Format(new string(wMessage), new string(wArg1));
+            MessageBox.Show(message, new string(wHeader), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
 
         internal static LeaderTerminatorStyle GetArrowStyle(char* name)
         {
-            var nameStr = new string(name);
-
-            LeaderTerminatorStyle arrowStyle = ImportedLineStyles.GetFillStyleAndShapeFromAutoCADArrowBlockName(nameStr);
-            return arrowStyle;
+            return ImportedLineStyles.GetFillStyleAndShapeFromAutoCADArrowBlockName(new string(name));
         }
 
         internal static ILineStyle GetLineStyle(string lineStyleName)
@@ -326,17 +310,14 @@ namespace SpaceClaimImportUtils
 
         internal static void SetTextFont(IText text, AcadTextProperties* textProperties, AcadEntityProperties* entProperties)
         {
-            string fontName = null;
-            FontProperties props = null;
-
-            fontName = new string(textProperties->fontName);
+            var fontName = new string(textProperties->fontName);
             // An empty name, "txt" and "Century Gothic" all map to the default GTOL-based font
             // instead of being used as given.
             if (fontName == string.Empty || fontName == "txt" || fontName == "Century Gothic")
             {
                 fontName = DetailSettingsHelper.DefaultFontFromDefaultGtolFont("Century Gothic");
             }
-            props = new FontProperties();
+            var props = new FontProperties();
             props.FontName = fontName;
 
             double lw;
@@ -361,9 +342,7 @@ namespace SpaceClaimImportUtils
 
         internal static void SetDimText(IDimensionPresentation dimPresent, char* dimText, AcadTextProperties* textProperties, AcadEntityProperties* entProperties)
         {
-            IText textObject = null;
             INote note = null;
-            IImplicitNote implicitNote;
             // Only the first note under the presentation is used; if there is none, note stays
             // null and the NoteText access below throws.
             foreach (var noteChild in dimPresent.GetChildren<INote>())
@@ -411,8 +390,8 @@ namespace SpaceClaimImportUtils
             }
 
             var secondaryString = GetDimText(note, dimText);
-            textObject = note.NoteText;
-            implicitNote = note as IImplicitNote;
+            var textObject = note.NoteText;
+            var implicitNote = note as IImplicitNote;
             if (implicitNote != null)
             {
                 // Updates from the original are switched off while the text is replaced, so the
@@ -462,7 +441,7 @@ namespace SpaceClaimImportUtils
         internal static void SetLineStyleAndLineWeight(ISketchCurve curve, char* lineType, int acadLineWeight)
         {
             var lineTypeStr = new string(lineType);
-            LineWeight convertedLineWeight = SpaceClaim.Annotations.ImportedLineStyles.TryGetSpaceClaimLineWeight(acadLineWeight);
+            var convertedLineWeight = ImportedLineStyles.TryGetSpaceClaimLineWeight(acadLineWeight);
             var lineStyle = GetLineStyle(lineTypeStr);
             SetLineStyleAndLineWeight(curve, convertedLineWeight, lineStyle);
         }
@@ -488,38 +467,24 @@ namespace SpaceClaimImportUtils
         /// </summary>
         internal static IPart Get3dSolidComponentTarget(DwgInsertUtil* t)
         {
-            IPart rootMaster = null;
-            IDocument doc = null;
-            string str = null;
-            doc = null;
-            rootMaster = null;
-            IPart part;
-            IComponent comp = null;
             if (t->external3dComponentTarget == null)
             {
-                str = PathHelper.GetFileNameWithoutExtension(t->fileName) + " meshes";
-                t->external3dComponentTarget = TranUtil.CreateExternalPart(str, t->fileName, string.Empty);
+                var partName = PathHelper.GetFileNameWithoutExtension(t->fileName) + " meshes";
+                t->external3dComponentTarget = TranUtil.CreateExternalPart(partName, t->fileName, string.Empty);
 
-                doc = t->external3dComponentTarget.Context.Document;
-                doc.ConvertToLightweight(false);
-                rootMaster = Part.GetRootPartMaster(t->planeEvaluation);
+                t->external3dComponentTarget.Context.Document.ConvertToLightweight(false);
+                var rootMaster = Part.GetRootPartMaster(t->planeEvaluation);
                 // Creating the component attaches the external part under the root part; it does
                 // not need to be kept afterwards.
-                comp = Component.Create(rootMaster, t->external3dComponentTarget);
+                Component.Create(rootMaster, t->external3dComponentTarget);
             }
-            part = t->external3dComponentTarget;
-            return part;
+            return t->external3dComponentTarget;
         }
 
         internal static void AddPolyFaceMesh(DwgInsertUtil* t, int id, int numVertices, int numFaces, double** vertices, int** faces, AcadTextProperties* textProperties, AcadEntityProperties* entProperties)
         {
-            IPolyFaceMeshDescriptor descriptor = null;
-            IPart target;
-            PolyFaceMeshReader reader = null;
-            target = null;
-            descriptor = new PolyFaceMeshDescriptor(vertices, faces, numFaces, numVertices);
-            reader = new PolyFaceMeshReader(descriptor);
-            target = Part.GetRootPartMaster(t->planeEvaluation);
+            var descriptor = new PolyFaceMeshDescriptor(vertices, faces, numFaces, numVertices);
+            var target = Part.GetRootPartMaster(t->planeEvaluation);
             // Polyface meshes are imported as solids into the root part, while polymeshes go into
             // display lists in the external part.
             PolyFaceMeshImporter.ImportAsSolid(target, descriptor);
@@ -527,14 +492,9 @@ namespace SpaceClaimImportUtils
 
         internal static void AddPolyMesh(DwgInsertUtil* t, int id, int numVertices, int numFaces, double** vertices, int** faces, AcadTextProperties* textProperties, AcadEntityProperties* entProperties)
         {
-            IPart target;
-            PolyFaceMeshReader reader;
-            IPolyFaceMeshDescriptor descriptor = null;
-            reader = null;
-            target = null;
-            descriptor = new PolyFaceMeshDescriptor(vertices, faces, numFaces, numVertices);
-            reader = new PolyFaceMeshReader(descriptor);
-            target = Get3dSolidComponentTarget(t);
+            var descriptor = new PolyFaceMeshDescriptor(vertices, faces, numFaces, numVertices);
+            var reader = new PolyFaceMeshReader(descriptor);
+            var target = Get3dSolidComponentTarget(t);
             // Display data only accumulates here; it is loaded into the document in
             // DwgInsertUtil_Finalize.
             GraphicsSceneContext.BuildBodyDisplayList(target.Context.Document, reader.Vertices, t->meshDisplayStorage.backingList);
@@ -545,14 +505,12 @@ namespace SpaceClaimImportUtils
         /// </summary>
         internal static void DwgInsertUtil_Finalize(DwgInsertUtil* t)
         {
-            IPart target = null;
             // The external part is created only when at least one mesh was collected, so an import
             // with no meshes adds no component.
             if (t->meshDisplayStorage.backingList.Count > 0)
             {
-                target = Get3dSolidComponentTarget(t);
-                var color = Color.Gray;
-                GraphicsSceneContext.LoadBodyDisplayList(target.Context.Document, target, color, true, t->meshDisplayStorage.backingList);
+                var target = Get3dSolidComponentTarget(t);
+                GraphicsSceneContext.LoadBodyDisplayList(target.Context.Document, target, Color.Gray, true, t->meshDisplayStorage.backingList);
             }
             // Both fields are cleared after use, so a later import must call InitializeLists
             // before adding polymeshes.
@@ -577,8 +535,7 @@ namespace SpaceClaimImportUtils
 
         internal static void DwgInsertUtil_AddDimAssoc(DwgInsertUtil* t, int dimId, int* entIds, int assocFlag, [MarshalAs(UnmanagedType.U1)] bool isAligned, [MarshalAs(UnmanagedType.U1)] bool isOrdinate, int osnapRefCount, int* osnapModes, double* nearOsnaps, Point3d* osnapPoints)
         {
-            DimAssoc assoc = null;
-            assoc = new DimAssoc();
+            var assoc = new DimAssoc();
             assoc.DimId = dimId;
             // The native side must always supply exactly four entity ids.
             for (int i = 0; i < 4; ++i)
@@ -715,14 +672,10 @@ namespace SpaceClaimImportUtils
             foreach (var leaderHandle in t->handleLeaderMap.Keys)
             {
                 ILeader leader;
-                bool hasLeader;
-                hasLeader = t->handleLeaderMap.TryGetValue(leaderHandle, out leader);
-                if (hasLeader)
+                if (t->handleLeaderMap.TryGetValue(leaderHandle, out leader))
                 {
                     INote note;
-                    bool hasNote;
-                    hasNote = t->handleNoteMap.TryGetValue(leaderHandle, out note);
-                    if (hasNote)
+                    if (t->handleNoteMap.TryGetValue(leaderHandle, out note))
                     {
                         FitLeaderNoteHelper.ConnectLeaderToNote(note, leader);
                     }
