@@ -195,7 +195,7 @@ namespace SpaceClaimImportUtils
                 v2 = CONTROLS[(K - 1) * DIMENSION + i] - CONTROLS[(K - 2) * DIMENSION + i];
                 v2sum = v2sum + v2 * v2;
             }
-            if (v1sum < 1.0e-12 || v2sum <= tol)
+            if (v1sum < tol || v2sum <= tol)
             {
                 IsLine = true;
             }

@@ -159,12 +159,12 @@ namespace SpaceClaimImportUtils
             var descriptionStr = new string(description);
             // The dash values are copied into a managed array, so the native buffer is not
             // referenced after this method returns.
-            var dashValsList = new double[numDashes];
+            var managedDashVals = new double[numDashes];
             for (int i = 0; i < numDashes; i++)
             {
-                dashValsList[i] = dashVals[i];
+                managedDashVals[i] = dashVals[i];
             }
-            DwgInsertUtil_GetImportedLineStyles(GetDwgInsertUtilTarget()).AddLineStyleDefinition(nameStr, descriptionStr, numDashes, dashValsList);
+            DwgInsertUtil_GetImportedLineStyles(GetDwgInsertUtilTarget()).AddLineStyleDefinition(nameStr, descriptionStr, numDashes, managedDashVals);
         }
 
         internal static void MatchDimensionsAndEntities(void* insertUtil)
@@ -320,15 +320,15 @@ namespace SpaceClaimImportUtils
             var props = new FontProperties();
             props.FontName = fontName;
 
-            double lw;
+            double fontSize;
             // textHeight is preferred when it is positive; otherwise the fallback height is used,
             // and that may be zero.
             if (textProperties->textHeight > 0)
-                lw = textProperties->textHeight;
+                fontSize = textProperties->textHeight;
             else
-                lw = textProperties->height;
+                fontSize = textProperties->height;
 
-            props.FontSize = lw;
+            props.FontSize = fontSize;
             props.Bold = textProperties->isBold != 0;
             props.Italic = textProperties->isItalic != 0;
             props.Underline = textProperties->isUnderlined != 0;
@@ -375,21 +375,21 @@ namespace SpaceClaimImportUtils
                 if (unitFormat == 5) //fractional
                 {
                     var acadFractPrec = AcadVariables_GetDecimalPlaces(&entProperties->acadVars, false);
-                    var requestedPrecision = units.LengthProperties.LargestDenominator;
+                    var largestDenominatorForDisplayUnits = units.LengthProperties.LargestDenominator;
                     var largestDenominator = 1;
                     // A precision of zero or less leaves the denominator at 1.
                     while (acadFractPrec-- > 0)
                     {
                         largestDenominator = largestDenominator * 2;
                     }
-                    if (largestDenominator != requestedPrecision)
+                    if (largestDenominator != largestDenominatorForDisplayUnits)
                     {
                         dimPresent.LargestDenominator = largestDenominator;
                     }
                 }
             }
 
-            var secondaryString = GetDimText(note, dimText);
+            var dimensionText = GetDimText(note, dimText);
             var textObject = note.NoteText;
             var implicitNote = note as IImplicitNote;
             if (implicitNote != null)
@@ -403,7 +403,7 @@ namespace SpaceClaimImportUtils
             // font applies to all of the new text.
             textObject.SelectAll();
             textObject.DeleteSelected();
-            textObject.InsertMText(-1, secondaryString);
+            textObject.InsertMText(-1, dimensionText);
             textObject.SelectAll();
             SetTextFont(textObject, textProperties, entProperties);
             if (implicitNote != null)
